@@ -110,8 +110,15 @@ namespace DefaultNamespace
 					licenseTxt;
 		
 
-				System.Diagnostics.Process.Start
-					("http://vendor.example/digitalimagetoicon/register.php");
+				try
+				{
+					System.Diagnostics.Process.Start
+						("http://vendor.example/digitalimagetoicon/register.php");
+				}
+				catch
+				{
+					MessageBox.Show("Cannot show website try later.");
+				}
 				}else
 				{
 					System.Windows.Forms.DialogResult dr;;
@@ -304,14 +311,28 @@ namespace DefaultNamespace
 
 		private void HomePageButtonClick(object sender, System.EventArgs e)
 		{
-			System.Diagnostics.Process.Start
-				("http://www.vendor.example/digitalimagetoicon");
+			try
+			{
+				System.Diagnostics.Process.Start
+					("http://www.vendor.example/digitalimagetoicon");
+			}
+			catch
+			{
+				MessageBox.Show("Cannot show website try later.");
+			}
 		}
 
 		private void BuyButtonClick(object sender, System.EventArgs e)
 		{
-			System.Diagnostics.Process.Start
-				("http://www.vendor.example/digitalimagetoicon");
+			try
+			{
+				System.Diagnostics.Process.Start
+					("http://www.vendor.example/digitalimagetoicon");
+			}
+			catch
+			{
+				MessageBox.Show("Cannot show website try later.");
+			}
 		}
 
 

@@ -521,15 +521,14 @@ namespace DefaultNamespace
 		private void Compress()
 		{
 			orgBm = new Bitmap(orgFileName);
-			// Scales only when the image is larger than the box in both dimensions. An image
-			// smaller in both is shown as it is. An image that matches neither case leaves comBm
-			// as it was.
-			if (orgBm.Width > pictureBoxBitmap.Width && orgBm.Height > pictureBoxBitmap.Height)
+			// Scales to the box when the image is larger than the box in width or in height.
+			// Any other image is shown as it is.
+			if (orgBm.Width > pictureBoxBitmap.Width || orgBm.Height > pictureBoxBitmap.Height)
 			{
 				comBm = new Bitmap(orgBm, pictureBoxBitmap.Width, pictureBoxBitmap.Height);
 				orgBm.Dispose();
 			}
-			else if (orgBm.Width < pictureBoxBitmap.Width && orgBm.Height < pictureBoxBitmap.Height)
+			else
 			{
 				comBm = orgBm;
 			}
@@ -551,8 +550,9 @@ namespace DefaultNamespace
 			// A square image needs no padding, so Compress handles it instead.
 			if (orgBm.Width == orgBm.Height)
 			{
-				Compress();
 				orgBm.Dispose();
+				Compress();
+				fitBm = comBm;
 				return;
 			}
 			if (orgBm.Width > orgBm.Height)
@@ -566,7 +566,7 @@ namespace DefaultNamespace
 				Bitmap bm1 = new Bitmap(orgBm,w,h);
 				Graphics g = Graphics.FromImage(fitBm);
 				SolidBrush brush = new SolidBrush(pictureBoxBitmap.BackColor);
-				RectangleF rect = new RectangleF(0,0,w,w);
+				RectangleF rect = new RectangleF(0,0,pictureBoxBitmap.Width,pictureBoxBitmap.Height);
 				g.FillRectangle(brush, rect);
 				g.DrawImage(bm1,0,(pictureBoxBitmap.Height-h)/2);
 				g.Dispose();		
@@ -581,7 +581,7 @@ namespace DefaultNamespace
 				Bitmap bm1 = new Bitmap(orgBm,w,h);
 				Graphics g = Graphics.FromImage(fitBm);
 				SolidBrush brush = new SolidBrush(pictureBoxBitmap.BackColor);
-				RectangleF rect = new RectangleF(0,0,w,w);
+				RectangleF rect = new RectangleF(0,0,pictureBoxBitmap.Width,pictureBoxBitmap.Height);
 				g.FillRectangle(brush, rect);
 				g.DrawImage(bm1,(pictureBoxBitmap.Width-w)/2,0);
 				g.Dispose();	
@@ -629,6 +629,10 @@ namespace DefaultNamespace
 			if (radioButtonCompress.Checked)
 			{
 				Compress();
+			}
+			else if (radioButtonFitt.Checked)
+			{
+				Fitt();
 			}
 			else
 			{
@@ -895,7 +899,7 @@ namespace DefaultNamespace
 			}
 			else
 			{
-				MakeFakeIcons(cutBm);
+				MakeFakeIcons(radioButtonFitt.Checked ? fitBm : cutBm);
 			}
 
 		}
@@ -946,7 +950,7 @@ namespace DefaultNamespace
 			}
 			else
 			{
-				MakeFakeIcons(cutBm);
+				MakeFakeIcons(radioButtonFitt.Checked ? fitBm : cutBm);
 			}
 		}
 
