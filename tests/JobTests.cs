@@ -140,17 +140,18 @@ namespace DefaultNamespace.Tests
 		{
 			Start(0, "Continue");
 			Open(Picture(500, 200, Color.Red, Color.Lime, Color.Blue));
-			Assert.AreEqual(new Size(315, 293), Box.Image.Size);
-			AssertPixel(Color.Red, Box.Image, 5, 146);
-			AssertPixel(Color.Blue, Box.Image, 310, 146);
+			int w = Box.Width, h = Box.Height;
+			Assert.AreEqual(Box.Size, Box.Image.Size);
+			AssertPixel(Color.Red, Box.Image, 5, h / 2);
+			AssertPixel(Color.Blue, Box.Image, w - 5, h / 2);
 			Ui.Get<RadioButton>(form, "radioButtonCut").PerformClick();
-			Assert.AreEqual(new Size(315, 293), Box.Image.Size);
-			AssertPixel(Color.Lime, Box.Image, 5, 146);
-			AssertPixel(Color.Lime, Box.Image, 310, 146);
+			Assert.AreEqual(Box.Size, Box.Image.Size);
+			AssertPixel(Color.Lime, Box.Image, 5, h / 2);
+			AssertPixel(Color.Lime, Box.Image, w - 5, h / 2);
 			Ui.Get<RadioButton>(form, "radioButtonFitt").PerformClick();
-			AssertPixel(Box.BackColor, Box.Image, 157, 5);
-			AssertPixel(Box.BackColor, Box.Image, 157, 288);
-			AssertPixel(Color.Red, Box.Image, 5, 146);
+			AssertPixel(Box.BackColor, Box.Image, w / 2, 5);
+			AssertPixel(Box.BackColor, Box.Image, w / 2, h - 5);
+			AssertPixel(Color.Red, Box.Image, 5, h / 2);
 			byte[] ico = Save();
 			AssertIconPixel(Color.Transparent, ico, 5, 32, 1);
 			AssertIconPixel(Color.Lime, ico, 5, 32, 32);
@@ -162,9 +163,9 @@ namespace DefaultNamespace.Tests
 			Start(0, "Continue");
 			Ui.Get<RadioButton>(form, "radioButtonFitt").PerformClick();
 			Open(Picture(100, 300, Color.Red, Color.Red, Color.Red));
-			AssertPixel(Box.BackColor, Box.Image, 2, 146);
-			AssertPixel(Box.BackColor, Box.Image, 312, 146);
-			AssertPixel(Color.Red, Box.Image, 157, 2);
+			AssertPixel(Box.BackColor, Box.Image, 2, Box.Height / 2);
+			AssertPixel(Box.BackColor, Box.Image, Box.Width - 3, Box.Height / 2);
+			AssertPixel(Color.Red, Box.Image, Box.Width / 2, 2);
 			byte[] ico = Save();
 			AssertIconPixel(Color.Transparent, ico, 5, 1, 32);
 			AssertIconPixel(Color.Red, ico, 5, 32, 32);
@@ -188,7 +189,7 @@ namespace DefaultNamespace.Tests
 			Open(Picture(500, 200, Color.Red, Color.Lime, Color.Blue));
 			Ui.Get<RadioButton>(form, "radioButtonFitt").PerformClick();
 			Ui.Get<CheckBox>(form, "checkBoxTransparent").Checked = true;
-			ClickOn("pictureBoxBitmap", 157, 146);
+			ClickOn("pictureBoxBitmap", Box.Width / 2, Box.Height / 2);
 			Assert.AreEqual("Transparent color is: RGB(0,255,0)", Ui.Get<Label>(form, "labelTransparent").Text);
 			Image preview = Ui.Get<PictureBox>(form, "pictureBoxIcon64").Image;
 			AssertPixel(Color.Yellow, preview, 32, 32);
@@ -202,7 +203,7 @@ namespace DefaultNamespace.Tests
 			Open(Picture(500, 200, Color.Red, Color.Lime, Color.Blue));
 			foreach (int size in new int[] { 8, 24, 48 }) Ui.Get<CheckBox>(form, "checkBox" + size).Checked = false;
 			Ui.Get<CheckBox>(form, "checkBoxTransparent").Checked = true;
-			ClickOn("pictureBoxBitmap", 157, 146);
+			ClickOn("pictureBoxBitmap", Box.Width / 2, Box.Height / 2);
 			byte[] ico = Save();
 			CollectionAssert.AreEqual(new int[] { 16, 32, 64 }, IconSizes(ico));
 			AssertIconPixel(Color.Transparent, ico, 2, 32, 32);
