@@ -64,7 +64,7 @@ static int readBmp(const char *path, Image *img)
 			colours = 256;
 		if (width > 0 && height > 0 && (bits == 8 || bits == 24 || bits == 32)
 			&& (compression == 0 || (compression == 3 && bits == 32))
-			&& offset + (long)stride * height <= (unsigned long)size
+			&& offset + (long)stride * height <= size
 			&& (bits != 8 || 14 + headerSize + colours * 4 <= offset))
 		{
 			img->width = width;
