@@ -18,7 +18,7 @@ namespace DefaultNamespace.Tests
 		static readonly Queue<KeyValuePair<string, Action<Form>>> answers = new Queue<KeyValuePair<string, Action<Form>>>();
 		static readonly List<Form> answered = new List<Form>();
 		static readonly Dictionary<Form, DateTime> waiting = new Dictionary<Form, DateTime>();
-		/// <summary>The title and text of each dialog answered, in order.</summary>
+		/// <summary>The title and text of each dialog answered, in order, but for the update question.</summary>
 		public static readonly List<string> Seen = new List<string>();
 
 		public static void Answer(string title, Action<Form> answer)
@@ -99,7 +99,7 @@ namespace DefaultNamespace.Tests
 				}
 				if (answer == null) continue;
 				FieldInfo message = form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
-				Seen.Add(form.Text + ": " + (message == null ? "" : message.GetValue(form)));
+				if (form.Text != "Program update") Seen.Add(form.Text + ": " + (message == null ? "" : message.GetValue(form)));
 				answered.Add(form);
 				form.BeginInvoke(answer, form);
 			}
