@@ -16,7 +16,6 @@ typedef struct
 {
 	int width, height;
 	unsigned char *bgra; /* top-down rows, 4 bytes a pixel */
-	int hasAlpha;
 } Image;
 
 static unsigned int le32(const unsigned char *p)
@@ -69,7 +68,6 @@ static int readBmp(const char *path, Image *img)
 		{
 			img->width = width;
 			img->height = height;
-			img->hasAlpha = bits == 32;
 			img->bgra = malloc((size_t)width * height * 4);
 			for (y = 0; img->bgra && y < height; y++)
 			{
@@ -143,13 +141,15 @@ int CreateIcons(const char *fileName, const char *workingDir, int R, int G, int 
 		int maskStride = (img->width + 31) / 32 * 4;
 		unsigned char info[40];
 		unsigned char *mask = calloc((size_t)maskStride * img->height, 1);
+		if (!mask)
+			result = 2;
 		memset(info, 0, sizeof info);
 		put32(info, 40);
 		put32(info + 4, img->width);
 		put32(info + 8, img->height * 2);
 		put16(info + 12, 1);
 		put16(info + 14, 32);
-		for (y = 0; y < img->height; y++)
+		for (y = 0; mask && y < img->height; y++)
 		{
 			for (x = 0; x < img->width; x++)
 			{
@@ -159,8 +159,6 @@ int CreateIcons(const char *fileName, const char *workingDir, int R, int G, int 
 					mask[(size_t)(img->height - 1 - y) * maskStride + x / 8] |= 0x80 >> (x % 8);
 					p[3] = 0;
 				}
-				else if (!img->hasAlpha)
-					p[3] = 255;
 			}
 		}
 		if (!result && fwrite(info, 1, 40, f) != 40)
@@ -168,9 +166,7 @@ int CreateIcons(const char *fileName, const char *workingDir, int R, int G, int 
 		for (y = img->height - 1; !result && y >= 0; y--)
 			if (fwrite(img->bgra + (size_t)y * img->width * 4, 4, img->width, f) != (size_t)img->width)
 				result = 2;
-		if (!result && mask && fwrite(mask, maskStride, img->height, f) != (size_t)img->height)
-			result = 2;
-		if (!mask)
+		if (!result && fwrite(mask, maskStride, img->height, f) != (size_t)img->height)
 			result = 2;
 		free(mask);
 		free(img->bgra);
