@@ -538,8 +538,10 @@ namespace DefaultNamespace
 
 		private void CutEdges()
 		{
-			cutBm = new Bitmap(cutBm, pictureBoxBitmap.Width, pictureBoxBitmap.Height);
+			Bitmap squareBm = cutBm;
+			cutBm = new Bitmap(squareBm, pictureBoxBitmap.Width, pictureBoxBitmap.Height);
 			pictureBoxBitmap.Image = cutBm;
+			squareBm.Dispose();
 			MakeFakeIcons(cutBm);
 		}
 
@@ -557,10 +559,10 @@ namespace DefaultNamespace
 			}
 			if (orgBm.Width > orgBm.Height)
 			{
-				// Scales by the width so the long side fills the box. Example: a 630x200 image in
-				// a 315x293 box gives a rate of 0.5 and a result of 315x100, drawn at y =
-				// (293-100)/2 = 96.
-				float CompressRate = (float)pictureBoxBitmap.Width/(float)orgBm.Width;
+				// Scales by the width so the long side fills the box, or by the height where the
+				// image would then be taller than the box. Example: a 630x200 image in a 315x293
+				// box gives a rate of 0.5 and a result of 315x100, drawn at y = (293-100)/2 = 96.
+				float CompressRate = Math.Min((float)pictureBoxBitmap.Width/(float)orgBm.Width, (float)pictureBoxBitmap.Height/(float)orgBm.Height);
 				int w = (int)(orgBm.Width * CompressRate);
 				int h = (int)(orgBm.Height * CompressRate);
 				Bitmap bm1 = new Bitmap(orgBm,w,h);
@@ -568,8 +570,9 @@ namespace DefaultNamespace
 				SolidBrush brush = new SolidBrush(pictureBoxBitmap.BackColor);
 				RectangleF rect = new RectangleF(0,0,pictureBoxBitmap.Width,pictureBoxBitmap.Height);
 				g.FillRectangle(brush, rect);
-				g.DrawImage(bm1,0,(pictureBoxBitmap.Height-h)/2);
+				g.DrawImage(bm1,(pictureBoxBitmap.Width-w)/2,(pictureBoxBitmap.Height-h)/2);
 				g.Dispose();		
+				bm1.Dispose();
 			}
 			else
 			{
@@ -585,7 +588,9 @@ namespace DefaultNamespace
 				g.FillRectangle(brush, rect);
 				g.DrawImage(bm1,(pictureBoxBitmap.Width-w)/2,0);
 				g.Dispose();	
+				bm1.Dispose();
 			}
+			orgBm.Dispose();
 			pictureBoxBitmap.Image = fitBm;
 			MakeFakeIcons(fitBm);
 		}
@@ -686,6 +691,7 @@ namespace DefaultNamespace
 					Bitmap bmp1 = bmp.Clone(new RectangleF(0,0,16,16), System.Drawing.Imaging.PixelFormat.Format8bppIndexed );
 					bmp1.Save(fileName+"2.bmp", System.Drawing.Imaging.ImageFormat.Bmp);
 					bmp1.Dispose();
+					bmp.Dispose();
 				}
 				
 				if (checkBox24.Checked)
@@ -727,17 +733,18 @@ namespace DefaultNamespace
 				{
 					// In Adjust mode the padding is painted with the preview box's back colour.
 					// Making that colour transparent keeps the bars out of the finished icon, and
-					// it overrides any colour the user picked.
+					// for this icon it overrides any colour the user picked.
+					Color iconTransparentColor = transparentColor;
 					if (radioButtonFitt.Checked)
 					{
-						transparentColor = pictureBoxBitmap.BackColor;
+						iconTransparentColor = pictureBoxBitmap.BackColor;
 					}
 					if (checkBoxTransparent.Checked || radioButtonFitt.Checked)
 					{
 						// The helper receives the icon path, the folder holding the numbered
 						// bitmaps (ending in a backslash) and the transparent colour as separate
 						// R, G and B values from 0 to 255.
-						returnValue = CreateIcons(iconFileName, fileName, transparentColor.R, transparentColor.G, transparentColor.B);
+						returnValue = CreateIcons(iconFileName, fileName, iconTransparentColor.R, iconTransparentColor.G, iconTransparentColor.B);
 					}
 					else
 					{
@@ -759,6 +766,16 @@ namespace DefaultNamespace
 						{
 							ex.GetType();
 						}
+					}
+					// Any code but 0 from the helper means that no icon was written.
+					if (returnValue != 0)
+					{
+						MessageBox.Show("Error code = " + returnValue + " Icon could not be created.",
+							"Error",
+							MessageBoxButtons.OK,
+							MessageBoxIcon.Error ,
+							MessageBoxDefaultButton.Button1 );
+						return;
 					}
 					MessageBox.Show("The icon is saved.",
 						"File Saved",
@@ -940,7 +957,8 @@ namespace DefaultNamespace
 				return;
 			}		
 			// e.X and e.Y are the control coordinates of the click, used as pixel coordinates in a
-			// copy of the image that was clicked.
+			// copy of the image that was clicked. A click beside a smaller image picks nothing.
+			if (e.X >= bit.Width || e.Y >= bit.Height) return;
 			transparentColor = bit.GetPixel(e.X, e.Y);
 			// Passing null arguments only refreshes the label and the previews for the new colour.
 			this.TransparentChanged(null, null);

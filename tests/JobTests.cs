@@ -186,9 +186,12 @@ namespace DefaultNamespace.Tests
 		public void PickedTransparentColourIsShownAndMarkedInThePreviews()
 		{
 			Start(0, "Continue");
+			Ui.Get<CheckBox>(form, "checkBoxTransparent").Checked = true;
+			// The start picture is smaller than the box: a click beside it picks nothing.
+			ClickOn("pictureBoxBitmap", Box.Width - 5, Box.Height - 5);
+			Assert.AreEqual("Transparent color is: RGB(255,255,255)", Ui.Get<Label>(form, "labelTransparent").Text);
 			Open(Picture(500, 200, Color.Red, Color.Lime, Color.Blue));
 			Ui.Get<RadioButton>(form, "radioButtonFitt").PerformClick();
-			Ui.Get<CheckBox>(form, "checkBoxTransparent").Checked = true;
 			ClickOn("pictureBoxBitmap", Box.Width / 2, Box.Height / 2);
 			Assert.AreEqual("Transparent color is: RGB(0,255,0)", Ui.Get<Label>(form, "labelTransparent").Text);
 			Image preview = Ui.Get<PictureBox>(form, "pictureBoxIcon64").Image;
@@ -209,6 +212,11 @@ namespace DefaultNamespace.Tests
 			AssertIconPixel(Color.Transparent, ico, 2, 32, 32);
 			AssertIconPixel(Color.Red, ico, 2, 2, 32);
 			for (int i = 1; i < 7; i++) Assert.IsFalse(File.Exists(workingDir + i + ".bmp"));
+			// A folder that isn't there can't take the icon: the helper's error code is shown.
+			Ui.Answer("Save As", Ui.Type(Path.Combine(home, "missing", "icon.ico"), "Save"));
+			Ui.Answer("Error", Ui.Press("OK"));
+			Ui.Get<Button>(form, "buttonSave").PerformClick();
+			StringAssert.StartsWith("Error: Error code = 2 ", Ui.Seen[Ui.Seen.Count - 1]);
 		}
 
 		[Test]

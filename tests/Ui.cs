@@ -83,6 +83,11 @@ namespace DefaultNamespace.Tests
 
 		static void Tick(object sender, EventArgs e)
 		{
+			// A dialog that has closed is new again when it is shown once more.
+			foreach (Form shown in new List<Form>(waiting.Keys))
+			{
+				if (!shown.Visible) { waiting.Remove(shown); answered.Remove(shown); }
+			}
 			foreach (Form form in new List<Form>(System.Linq.Enumerable.Cast<Form>(Application.OpenForms)))
 			{
 				if (!form.Visible || !form.Modal || form is Splash) continue;
