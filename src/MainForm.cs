@@ -289,7 +289,7 @@ namespace DefaultNamespace
 			this.radioButtonFitt.Size = new System.Drawing.Size(56, 16);
 			this.radioButtonFitt.TabIndex = 4;
 			this.radioButtonFitt.Text = "Adjust";
-			this.radioButtonFitt.CheckedChanged += new System.EventHandler(this.RadioButton1CheckedChanged);
+			this.radioButtonFitt.CheckedChanged += new System.EventHandler(this.RadioButtonFittCheckedChanged);
 			// 
 			// radioButtonCompress
 			// 
@@ -606,7 +606,7 @@ namespace DefaultNamespace
 			CutEdges();
 		}
 
-		private void RadioButton1CheckedChanged(object sender, System.EventArgs e)
+		private void RadioButtonFittCheckedChanged(object sender, System.EventArgs e)
 		{
 			Fitt();
 		}
