@@ -160,7 +160,7 @@ namespace DefaultNamespace
 			this.pictureBoxIcon16.Size = new System.Drawing.Size(16, 15);
 			this.pictureBoxIcon16.TabIndex = 10;
 			this.pictureBoxIcon16.TabStop = false;
-			this.pictureBoxIcon16.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MouseDown);
+			this.pictureBoxIcon16.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PictureBoxMouseDown);
 			// 
 			// buttonOpen
 			// 
@@ -181,7 +181,7 @@ namespace DefaultNamespace
 			this.pictureBoxIcon64.Size = new System.Drawing.Size(64, 59);
 			this.pictureBoxIcon64.TabIndex = 18;
 			this.pictureBoxIcon64.TabStop = false;
-			this.pictureBoxIcon64.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MouseDown);
+			this.pictureBoxIcon64.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PictureBoxMouseDown);
 			// 
 			// labelTransparent
 			// 
@@ -280,7 +280,7 @@ namespace DefaultNamespace
 			this.pictureBoxIcon48.Size = new System.Drawing.Size(48, 45);
 			this.pictureBoxIcon48.TabIndex = 12;
 			this.pictureBoxIcon48.TabStop = false;
-			this.pictureBoxIcon48.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MouseDown);
+			this.pictureBoxIcon48.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PictureBoxMouseDown);
 			// 
 			// radioButtonFitt
 			// 
@@ -311,7 +311,7 @@ namespace DefaultNamespace
 			this.pictureBoxBitmap.Size = new System.Drawing.Size(315, 293);
 			this.pictureBoxBitmap.TabIndex = 1;
 			this.pictureBoxBitmap.TabStop = false;
-			this.pictureBoxBitmap.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MouseDown);
+			this.pictureBoxBitmap.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PictureBoxMouseDown);
 			// 
 			// pictureBoxIcon32
 			// 
@@ -321,7 +321,7 @@ namespace DefaultNamespace
 			this.pictureBoxIcon32.Size = new System.Drawing.Size(32, 30);
 			this.pictureBoxIcon32.TabIndex = 6;
 			this.pictureBoxIcon32.TabStop = false;
-			this.pictureBoxIcon32.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MouseDown);
+			this.pictureBoxIcon32.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PictureBoxMouseDown);
 			// 
 			// radioButtonCut
 			// 
@@ -389,7 +389,7 @@ namespace DefaultNamespace
 			this.pictureBoxIcon8.Size = new System.Drawing.Size(8, 7);
 			this.pictureBoxIcon8.TabIndex = 16;
 			this.pictureBoxIcon8.TabStop = false;
-			this.pictureBoxIcon8.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MouseDown);
+			this.pictureBoxIcon8.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PictureBoxMouseDown);
 			// 
 			// buttonSave
 			// 
@@ -455,7 +455,7 @@ namespace DefaultNamespace
 			this.pictureBoxIcon24.Size = new System.Drawing.Size(24, 22);
 			this.pictureBoxIcon24.TabIndex = 14;
 			this.pictureBoxIcon24.TabStop = false;
-			this.pictureBoxIcon24.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MouseDown);
+			this.pictureBoxIcon24.MouseDown += new System.Windows.Forms.MouseEventHandler(this.PictureBoxMouseDown);
 			// 
 			// checkBox8
 			// 
@@ -920,7 +920,7 @@ namespace DefaultNamespace
 			}
 
 		}
-		private void MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
+		private void PictureBoxMouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{
 			if (!checkBoxTransparent.Checked) return;
 			Bitmap bit;
