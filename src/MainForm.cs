@@ -813,13 +813,12 @@ namespace DefaultNamespace
 			else if (height > width)
 			{
 				length = width;
-				int x = (height - width)/2 ;
-				rect = new Rectangle(0, x, length, length);
+				int y = (height - width)/2 ;
+				rect = new Rectangle(0, y, length, length);
 			}
 			else
 			{
 				length = height;
-				int x = 0;
 				rect = new Rectangle(0, 0, length, length);
 			}
 			// Cloning copies the pixels, so the loaded file can be disposed at once and the
