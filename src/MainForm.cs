@@ -661,12 +661,12 @@ namespace DefaultNamespace
 			DialogResult result = saveFileDialog.ShowDialog () ;
 			if (result == DialogResult.OK)
 			{
-				Assembly mscorlib = Assembly.GetExecutingAssembly();
-				string fileName = mscorlib.GetModules()[0].FullyQualifiedName;
-				fileName = Path.GetDirectoryName(fileName);
+				Assembly assembly = Assembly.GetExecutingAssembly();
+				string workingDir = assembly.GetModules()[0].FullyQualifiedName;
+				workingDir = Path.GetDirectoryName(workingDir);
 				// The working folder is the executable's directory. The trailing backslash lets
 				// the numbered file names be appended directly.
-				if (fileName.EndsWith("\\") == false) fileName = fileName+"\\";
+				if (workingDir.EndsWith("\\") == false) workingDir = workingDir+"\\";
 				iconFileName = saveFileDialog.FileName;
 				// The source bitmap follows the selected mode: cutBm for Cut Edges, fitBm for
 				// Adjust, otherwise comBm.
@@ -676,12 +676,12 @@ namespace DefaultNamespace
 
 				// Each chosen size is written as an 8-bit indexed BMP next to the executable. The
 				// number in the file name follows the size order: 1 for 8x8, then 2 for 16, 3 for
-				// 24, 4 for 32, 5 for 48 and 6 for 64. The helper reads these files from fileName.
+				// 24, 4 for 32, 5 for 48 and 6 for 64. The helper reads these files from workingDir.
 				if (checkBox8.Checked)
 				{
 					Bitmap bmp = new Bitmap(bit,8,8);
 					Bitmap bmp1 = bmp.Clone(new RectangleF(0,0,8,8), System.Drawing.Imaging.PixelFormat.Format8bppIndexed );
-					bmp1.Save(fileName+"1.bmp", System.Drawing.Imaging.ImageFormat.Bmp);
+					bmp1.Save(workingDir+"1.bmp", System.Drawing.Imaging.ImageFormat.Bmp);
 					bmp1.Dispose();
 					bmp.Dispose();
 				}
@@ -689,7 +689,7 @@ namespace DefaultNamespace
 				{
 					Bitmap bmp = new Bitmap(bit,16,16);
 					Bitmap bmp1 = bmp.Clone(new RectangleF(0,0,16,16), System.Drawing.Imaging.PixelFormat.Format8bppIndexed );
-					bmp1.Save(fileName+"2.bmp", System.Drawing.Imaging.ImageFormat.Bmp);
+					bmp1.Save(workingDir+"2.bmp", System.Drawing.Imaging.ImageFormat.Bmp);
 					bmp1.Dispose();
 					bmp.Dispose();
 				}
@@ -698,7 +698,7 @@ namespace DefaultNamespace
 				{
 					Bitmap bmp = new Bitmap(bit,24,24);
 					Bitmap bmp1 = bmp.Clone(new RectangleF(0,0,24,24), System.Drawing.Imaging.PixelFormat.Format8bppIndexed );
-					bmp1.Save(fileName+"3.bmp", System.Drawing.Imaging.ImageFormat.Bmp);
+					bmp1.Save(workingDir+"3.bmp", System.Drawing.Imaging.ImageFormat.Bmp);
 					bmp1.Dispose();
 					bmp.Dispose();
 				}
@@ -706,7 +706,7 @@ namespace DefaultNamespace
 				{
 					Bitmap bmp = new Bitmap(bit,32,32);
 					Bitmap bmp1 = bmp.Clone(new RectangleF(0,0,32,32), System.Drawing.Imaging.PixelFormat.Format8bppIndexed );
-					bmp1.Save(fileName+"4.bmp", System.Drawing.Imaging.ImageFormat.Bmp);
+					bmp1.Save(workingDir+"4.bmp", System.Drawing.Imaging.ImageFormat.Bmp);
 					bmp1.Dispose();
 					bmp.Dispose();
 				}
@@ -714,7 +714,7 @@ namespace DefaultNamespace
 				{
 					Bitmap bmp = new Bitmap(bit,48,48);
 					Bitmap bmp1 = bmp.Clone(new RectangleF(0,0,48,48), System.Drawing.Imaging.PixelFormat.Format8bppIndexed );
-					bmp1.Save(fileName+"5.bmp", System.Drawing.Imaging.ImageFormat.Bmp);
+					bmp1.Save(workingDir+"5.bmp", System.Drawing.Imaging.ImageFormat.Bmp);
 					bmp1.Dispose();
 					bmp.Dispose();
 				}
@@ -722,7 +722,7 @@ namespace DefaultNamespace
 				{
 					Bitmap bmp = new Bitmap(bit,64,64);
 					Bitmap bmp1 = bmp.Clone(new RectangleF(0,0,64,64), System.Drawing.Imaging.PixelFormat.Format8bppIndexed );
-					bmp1.Save(fileName+"6.bmp", System.Drawing.Imaging.ImageFormat.Bmp);
+					bmp1.Save(workingDir+"6.bmp", System.Drawing.Imaging.ImageFormat.Bmp);
 					bmp1.Dispose();
 					bmp.Dispose();
 				}
@@ -744,13 +744,13 @@ namespace DefaultNamespace
 						// The helper receives the icon path, the folder holding the numbered
 						// bitmaps (ending in a backslash) and the transparent colour as separate
 						// R, G and B values from 0 to 255.
-						returnValue = CreateIcons(iconFileName, fileName, iconTransparentColor.R, iconTransparentColor.G, iconTransparentColor.B);
+						returnValue = CreateIcons(iconFileName, workingDir, iconTransparentColor.R, iconTransparentColor.G, iconTransparentColor.B);
 					}
 					else
 					{
 						// -1 in every channel is what this form passes when no colour should
 						// become transparent.
-						returnValue = CreateIcons(iconFileName, fileName, -1, -1, -1);
+						returnValue = CreateIcons(iconFileName, workingDir, -1, -1, -1);
 					}
 
 					// Deletes every numbered bitmap from 1 to 6, whether or not it was written
@@ -760,7 +760,7 @@ namespace DefaultNamespace
 					{
 						try
 						{
-							System.IO.File.Delete(fileName+i.ToString()+".bmp");
+							System.IO.File.Delete(workingDir+i.ToString()+".bmp");
 						}
 						catch (Exception ex)
 						{
@@ -872,12 +872,12 @@ namespace DefaultNamespace
 			licenseText = "Pleace visit http://www.imagetools.example/iconconverter for license information.";
 			try
 			{
-				Assembly mscorlib = Assembly.GetExecutingAssembly();
-				string fileName = mscorlib.GetModules()[0].FullyQualifiedName;
-				fileName = Path.GetDirectoryName(fileName);
-				if (fileName.EndsWith("\\") == false)
-					fileName = fileName + "\\";
-				FileStream fs = System.IO.File.OpenRead(fileName+"license.txt");
+				Assembly assembly = Assembly.GetExecutingAssembly();
+				string workingDir = assembly.GetModules()[0].FullyQualifiedName;
+				workingDir = Path.GetDirectoryName(workingDir);
+				if (workingDir.EndsWith("\\") == false)
+					workingDir = workingDir + "\\";
+				FileStream fs = System.IO.File.OpenRead(workingDir+"license.txt");
 				// Reads the whole license file as ASCII. If it is missing or unreadable, the
 				// default text above is shown instead.
 				int Length = (int)fs.Length;
