@@ -121,7 +121,7 @@ namespace DefaultNamespace
 				}
 				}else
 				{
-					System.Windows.Forms.DialogResult dr;;
+					System.Windows.Forms.DialogResult dr;
 
 					licenseTxt = "There is "+ daysLeft+" days left of the evaluation period."+
 						" If you like the program please buy a license."+

@@ -562,7 +562,7 @@ namespace DefaultNamespace
 				// Scales by the width so the long side fills the box, or by the height where the
 				// image would then be taller than the box. Example: a 630x200 image in a 315x293
 				// box gives a rate of 0.5 and a result of 315x100, drawn at y = (293-100)/2 = 96.
-				float CompressRate = Math.Min((float)pictureBoxBitmap.Width/(float)orgBm.Width, (float)pictureBoxBitmap.Height/(float)orgBm.Height);
+				float CompressRate = Math.Min((float)pictureBoxBitmap.Width/orgBm.Width, (float)pictureBoxBitmap.Height/orgBm.Height);
 				int w = (int)(orgBm.Width * CompressRate);
 				int h = (int)(orgBm.Height * CompressRate);
 				Bitmap bm1 = new Bitmap(orgBm,w,h);
@@ -578,7 +578,7 @@ namespace DefaultNamespace
 			{
 				// Scales by the height. Example: a 200x586 image in a 315x293 box gives a rate of
 				// 0.5 and a result of 100x293, drawn at x = (315-100)/2 = 107.
-				float CompressRate = (float)pictureBoxBitmap.Height/(float)orgBm.Height;
+				float CompressRate = (float)pictureBoxBitmap.Height/orgBm.Height;
 				int w = (int)(orgBm.Width * CompressRate);
 				int h = (int)(orgBm.Height * CompressRate);
 				Bitmap bm1 = new Bitmap(orgBm,w,h);
@@ -762,9 +762,8 @@ namespace DefaultNamespace
 						{
 							System.IO.File.Delete(workingDir+i.ToString()+".bmp");
 						}
-						catch (Exception ex)
+						catch (Exception)
 						{
-							ex.GetType();
 						}
 					}
 					// Any code but 0 from the helper means that no icon was written.
@@ -785,7 +784,6 @@ namespace DefaultNamespace
 				}
 				catch (Exception ex)
 				{
-					ex.ToString();
 					MessageBox.Show("Error code = " + returnValue + " Icon could not be created. Could not find resource." + ex.ToString(),
 						"Error",
 						MessageBoxButtons.OK,
@@ -885,9 +883,8 @@ namespace DefaultNamespace
 				fs.Read(objData, 0, Length);
 				 licenseText =  System.Text.Encoding.ASCII.GetString(objData);
             }
-			catch(Exception e1)
+			catch(Exception)
 			{
-				e1.GetType();
 			}
 			LicenseForm licenseForm = new LicenseForm(licenseText);
 			DialogResult ret = licenseForm.ShowDialog();
